@@ -67,6 +67,8 @@ namespace BioComponentMonitor
 
         private void MainForm_Load(object sender, EventArgs e)
         {
+            // Mono raises Load again each time the handle is recreated, as ShowInTaskbar does.
+            Load -= MainForm_Load;
             var version = Assembly.GetExecutingAssembly().GetName().Version;
             var dateTime = DateTime.Now;
             var dateTimeString = $"{dateTime.ToShortDateString()} {dateTime.ToShortTimeString()}";

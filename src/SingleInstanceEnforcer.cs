@@ -18,7 +18,7 @@ namespace BioComponentMonitor
         public const int WM_RESTART = 0x8002;
         public const int WM_SHUTDOWN = 0x8003;
 
-        private const int InstancePort = 48917;
+        private const int InstancePort = 28917;
         private static TcpListener _listener;
         private static Form _form;
 
@@ -72,6 +72,10 @@ namespace BioComponentMonitor
                     using (var reader = new BinaryReader(client.GetStream()))
                     {
                         number = reader.ReadInt32();
+                        // Waits for the sender to close first: the side that closes first keeps
+                        // the port taken for a while on Linux, and a later first instance could
+                        // not listen on it.
+                        reader.BaseStream.ReadByte();
                     }
                     var target = _form;
                     target.BeginInvoke(new MethodInvoker(() =>
