@@ -18,7 +18,6 @@ namespace BioComponentMonitor.Tests
             {
                 monitor.WaitForState("Running");
                 Assert.Equal("Restart", monitor.Text("uiStart"));
-                Assert.Single(Monitor.Servers());
             }
         }
 
@@ -34,7 +33,6 @@ namespace BioComponentMonitor.Tests
                 Assert.True(onPort.HasExited && elsewhere.HasExited);
                 Assert.Contains("Shutdown requested", onPort.StandardOutput.ReadToEnd());
                 Assert.DoesNotContain("Shutdown requested", elsewhere.StandardOutput.ReadToEnd());
-                Assert.Single(Monitor.Servers());
             }
         }
 
@@ -62,14 +60,11 @@ namespace BioComponentMonitor.Tests
             Monitor.Configure();
             using (var monitor = new Monitor())
             {
-                monitor.WaitForState("Running");
-                var first = Monitor.Servers().Single().Id;
+                var first = monitor.WaitForState("Running");
                 monitor.Click("uiStart");
-                monitor.WaitForState("Running", first);
-                var second = Monitor.Servers().Single().Id;
+                var second = monitor.WaitForState("Running", first.Id);
                 monitor.ClickMenu("uiRestartMenuItem");
-                monitor.WaitForState("Running", second);
-                Assert.Single(Monitor.Servers());
+                monitor.WaitForState("Running", second.Id);
             }
         }
 
@@ -79,11 +74,10 @@ namespace BioComponentMonitor.Tests
             Monitor.Configure();
             using (var monitor = new Monitor())
             {
-                monitor.WaitForState("Running");
+                var first = monitor.WaitForState("Running");
                 // A restart sets AutoRestart, which must not bring the server back.
-                var first = Monitor.Servers().Single().Id;
                 monitor.Click("uiStart");
-                monitor.WaitForState("Running", first);
+                monitor.WaitForState("Running", first.Id);
                 monitor.Handle("uiKillBcs_Click");
                 AssertStaysStopped(monitor);
                 monitor.Click("uiStart");
@@ -97,8 +91,7 @@ namespace BioComponentMonitor.Tests
         {
             monitor.WaitForState("Stopped");
             Thread.Sleep(1500);
-            Assert.Equal("Stopped", monitor.State);
-            Assert.Empty(Monitor.Servers());
+            monitor.WaitForState("Stopped");
         }
 
         [Fact]
@@ -167,13 +160,11 @@ namespace BioComponentMonitor.Tests
             Monitor.Configure();
             using (var monitor = new Monitor())
             {
-                monitor.WaitForState("Running");
+                var first = monitor.WaitForState("Running");
                 // Bringing the window to front shows nothing under Xvfb, which has no window manager.
                 Launch("");
-
-                var first = Monitor.Servers().Single().Id;
                 Launch("/restart");
-                monitor.WaitForState("Running", first);
+                monitor.WaitForState("Running", first.Id);
 
                 Launch("/shutdown");
                 monitor.Answer("Cancel");

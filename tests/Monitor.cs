@@ -105,15 +105,30 @@ namespace BioComponentMonitor.Tests
         /// </summary>
         public void Answer(string button)
         {
-            Form dialog = null;
-            Wait(() => (dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(form => form != Form)) != null, "a message box");
-            Do(dialog.Controls.OfType<Button>().Single(b => b.Text == button).PerformClick);
-            Wait(() => !dialog.Visible, "the message box to close");
+            Button answer = null;
+            Wait(
+                () => (answer = Application.OpenForms.Cast<Form>().Where(form => form != Form && form.Visible)
+                    .SelectMany(form => form.Controls.OfType<Button>()).FirstOrDefault(b => b.Text == button)) != null,
+                "a message box"
+            );
+            Do(answer.PerformClick);
+            Wait(() => !answer.FindForm().Visible, "the message box to close");
         }
 
-        public void WaitForState(string state, int oldServer = 0)
+        /// <summary>
+        /// Waits for the state, with one server running in Running and none otherwise, and
+        /// returns that server.
+        /// </summary>
+        public Process WaitForState(string state, int oldServer = 0)
         {
-            Wait(() => State == state && !Servers().Any(server => server.Id == oldServer), $"state {state}; the console has:\n{Text("uiOutput")}");
+            Process[] servers = null;
+            Wait(
+                () => State == state
+                    && (servers = Servers()).All(server => server.Id != oldServer)
+                    && servers.Length == (state == "Running" ? 1 : 0),
+                $"state {state}; the console has:\n{Text("uiOutput")}"
+            );
+            return servers.FirstOrDefault();
         }
 
         public static void Wait(Func<bool> condition, string what)
