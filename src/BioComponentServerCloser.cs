@@ -27,12 +27,8 @@ namespace BioComponentMonitor
                 request.ReadWriteTimeout = 5000;
                 using (request.GetResponse())
                 {
+                    return true;
                 }
-                // Closed from this side before the server goes: a connection that the server
-                // closes keeps its port taken for a while on Linux, and the next start would
-                // find it in use.
-                request.ServicePoint.CloseConnectionGroup(request.ConnectionGroupName);
-                return true;
             }
             catch (Exception ex)
             {

@@ -73,8 +73,11 @@ namespace BioComponentMonitor.Tests
             var loaded = new ManualResetEventSlim();
             UiJobs.Add(() =>
             {
+                // A fresh context for each form, as in a new process: the last form's may be
+                // closed with its form.
+                _ui = new WindowsFormsSynchronizationContext();
+                SynchronizationContext.SetSynchronizationContext(_ui);
                 Form = Program.CreateMainForm(args);
-                _ui = SynchronizationContext.Current;
                 Form.Load += (sender, e) => loaded.Set();
                 Application.Run(Form);
                 _closed.Set();
@@ -148,6 +151,7 @@ namespace BioComponentMonitor.Tests
         /// </summary>
         public static Process StartServer(int port)
         {
+            Settings.Reload();
             var server = Process.Start(new ProcessStartInfo(Path.Combine(Settings.WorkingDirectory, Settings.Executable), "--port " + port)
             {
                 UseShellExecute = false,
