@@ -23,7 +23,8 @@ namespace BioComponentMonitor.Tests
                 using (var monitor = new Monitor("/minimized"))
                 {
                     Monitor.Wait(() => monitor.Tray.BalloonTipText.Contains("already in use"), "the port's notification");
-                    Assert.True(monitor.Form.Controls["uiStart"].Enabled);
+                    // Start is enabled in the same UI call that sets the notification, just after it.
+                    Monitor.Wait(() => monitor.Form.Controls["uiStart"].Enabled, "Start to be enabled");
                     Assert.Empty(Monitor.Servers());
                     Assert.True(Monitor.IsListening(Monitor.Port));
                 }

@@ -31,9 +31,6 @@ namespace BioComponentMonitor.Tests
         static Monitor()
         {
             Assert.True(SingleInstanceEnforcer.TryBecomeFirstInstance(), "Another monitor is running.");
-            // Under Mono each process started here holds a pool thread while it runs, and the
-            // servers that the tests start beside the monitor's would leave its work none.
-            ThreadPool.SetMinThreads(8, 8);
             // Every monitor runs on this one UI thread, as in the program: Mono's Windows Forms
             // did not serve a second one reliably.
             var ui = new Thread(() =>
