@@ -176,6 +176,7 @@ namespace BioComponentMonitor
                 try
                 {
                     process.Kill();
+                    process.WaitForExit();
                 }
                 catch (Exception ex)
                 {

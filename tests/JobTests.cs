@@ -34,6 +34,14 @@ namespace BioComponentMonitor.Tests
                 Assert.Contains("Shutdown requested", onPort.StandardOutput.ReadToEnd());
                 Assert.DoesNotContain("Shutdown requested", elsewhere.StandardOutput.ReadToEnd());
             }
+
+            // A hung server does not answer the shutdown message, so only the kill frees the port.
+            Monitor.Configure();
+            Process.Start("kill", "-STOP " + Monitor.StartServer(Monitor.Port).Id).WaitForExit();
+            using (var monitor = new Monitor())
+            {
+                monitor.WaitForState("Running");
+            }
         }
 
         [Fact]
