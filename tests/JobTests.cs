@@ -130,13 +130,11 @@ namespace BioComponentMonitor.Tests
             {
                 monitor.WaitForState("Running");
                 monitor.Do(monitor.Form.Close);
-                Monitor.Wait(() => monitor.Form.Opacity == 0, "the window to hide");
-                Assert.False(monitor.Form.ShowInTaskbar);
+                Monitor.Wait(() => monitor.Form.Opacity == 0 && !monitor.Form.ShowInTaskbar, "the window to hide");
                 Assert.Single(Monitor.Servers());
 
                 monitor.ClickMenu("uiOpenConsoleMenuItem");
-                Monitor.Wait(() => monitor.Form.Opacity == 1, "the window to show");
-                Assert.True(monitor.Form.ShowInTaskbar);
+                Monitor.Wait(() => monitor.Form.Opacity == 1 && monitor.Form.ShowInTaskbar, "the window to show");
 
                 monitor.Do(monitor.Form.Close);
                 Monitor.Wait(() => monitor.Form.Opacity == 0, "the window to hide");

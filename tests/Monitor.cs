@@ -128,6 +128,10 @@ namespace BioComponentMonitor.Tests
                     && servers.Length == (state == "Running" ? 1 : 0),
                 $"state {state}; the console has:\n{Text("uiOutput")}"
             );
+            // The label is set first: let the UI thread finish the rest of the window.
+            var applied = new ManualResetEventSlim();
+            Do(applied.Set);
+            Assert.True(applied.Wait(TimeSpan.FromSeconds(30)));
             return servers.FirstOrDefault();
         }
 
