@@ -104,7 +104,7 @@ namespace BioComponentMonitor
             this.uiNotifyIcon.Icon = ((System.Drawing.Icon)(resources.GetObject("uiNotifyIcon.Icon")));
             this.uiNotifyIcon.Text = "BioComponentMonitor";
             this.uiNotifyIcon.Visible = true;
-            this.uiNotifyIcon.BalloonTipClicked += new System.EventHandler(this.uiNotifyIcon_MouseClick);
+            this.uiNotifyIcon.BalloonTipClicked += new System.EventHandler(this.uiNotifyIcon_BalloonTipClicked);
             this.uiNotifyIcon.MouseClick += new System.Windows.Forms.MouseEventHandler(this.uiNotifyIcon_MouseClick);
             // 
             // uiContextMenuStrip

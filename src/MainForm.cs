@@ -499,7 +499,7 @@ namespace BioComponentMonitor
         /// <summary>
         /// Handles BalloonTipClicked, so clicking a notification opens the console.
         /// </summary>
-        private void uiNotifyIcon_MouseClick(object sender, EventArgs e)
+        private void uiNotifyIcon_BalloonTipClicked(object sender, EventArgs e)
         {
             ShowWindow(true);
             ShowInTaskbar = true;
