@@ -8,7 +8,7 @@ using Xunit;
 
 namespace BioComponentMonitor.Tests
 {
-    public class JobTests
+    public class UserActionTests
     {
         [Fact]
         public void StartBringsTheServerToRunning()
